@@ -71,7 +71,6 @@ namespace SeasonalSkinUnlocker
                     SurvivorDefinition survivor = CharacterManager.GetSurvivor(item.CharacterId);
                     // CheckSeasonalItem is private, so it is reached by reflection; only items it
                     // rejects pass, while in-season items were already collected by the game.
-                    // Example: a seasonal item, rejected, for an enabled survivor is added.
                     if (survivor != null && item.IsSeasonal && !(bool)typeof(CharacterManager).GetMethod("CheckSeasonalItem", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { item }) && survivor.IsEnabled)
                     {
                         // An item already in any of the three collections is skipped, which keeps
